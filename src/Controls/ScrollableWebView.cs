@@ -1,0 +1,6 @@
+using Xamarin.Forms;
+
+namespace Pelralix.Mobile.HBP.Standard.Controls {
+    public class ScrollableWebView : WebView {
+    }
+}
