@@ -168,7 +168,7 @@ namespace Pelralix.Mobile.HBP.Droid.Renderers {
                 // handed to the system through an ACTION_VIEW intent.
                 if (url?.StartsWith("tel") == true || url?.StartsWith("mailto") == true) {
                     _customWebView.OnLaunchUrlExternally(
-                        new Pelralix.Mobile.HBP.Standard.Controls.ShouldLaunchUrlModalEventArgs() { Url = url, ShouldLaunchExternally = true });
+                        new ShouldLaunchUrlModalEventArgs() { Url = url, ShouldLaunchExternally = true });
 
                     var intent = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(request.Url?.ToString()));
                     _context?.StartActivity(intent);
@@ -176,7 +176,7 @@ namespace Pelralix.Mobile.HBP.Droid.Renderers {
                 }
 
                 if (url?.StartsWith("intent://") == true) {
-                    var newUri = url!.ToString().Replace("intent://", "https://");
+                    var newUri = url!.Replace("intent://", "https://");
                     var intent = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(newUri));
                     _context?.StartActivity(intent);
                     return true;
