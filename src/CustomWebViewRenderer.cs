@@ -154,7 +154,7 @@ namespace Pelralix.Mobile.HBP.Droid.Renderers {
 
                 // Privacy and terms paths are matched as substrings anywhere in the URL and open
                 // in a modal instead of the WebView.
-                if (request?.Url?.ToString()?.Contains(PrivacyPolicyUrl) is true || request?.Url?.ToString()?.Contains(Tos) is true) {
+                if (url?.Contains(PrivacyPolicyUrl) is true || url?.Contains(Tos) is true) {
                     _customWebView.OnLaunchUrlModal(
                         new WebNavigatedEventArgs(
                             WebNavigationEvent.NewPage,
@@ -170,7 +170,7 @@ namespace Pelralix.Mobile.HBP.Droid.Renderers {
                     _customWebView.OnLaunchUrlExternally(
                         new ShouldLaunchUrlModalEventArgs() { Url = url, ShouldLaunchExternally = true });
 
-                    var intent = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(request.Url?.ToString()));
+                    var intent = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(url));
                     _context?.StartActivity(intent);
                     return true;
                 }
@@ -184,7 +184,7 @@ namespace Pelralix.Mobile.HBP.Droid.Renderers {
 
                 // Any other http or https URL loads in the WebView. Everything else goes to the
                 // base handler.
-                if (URLUtil.IsNetworkUrl(request?.Url?.ToString())) {
+                if (URLUtil.IsNetworkUrl(url)) {
                     return false;
                 }
 
